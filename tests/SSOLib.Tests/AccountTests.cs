@@ -5,6 +5,11 @@ namespace SSOLib.Tests
 {
 	public class AccountTests
 	{
+		public AccountTests()
+		{
+			WebContext.Init();
+		}
+
 		[Fact]
 		public void GetSPProfileFromUserProfileKeepsOnlyTheEntriesOfThatSP()
 		{

@@ -6,6 +6,11 @@ namespace SSOLib.Tests
 {
 	public class CommonTests
 	{
+		public CommonTests()
+		{
+			WebContext.Init();
+		}
+
 		[Fact]
 		public void StringHelpersCountChineseAsTwo()
 		{

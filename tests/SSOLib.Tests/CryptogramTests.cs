@@ -5,6 +5,11 @@ namespace SSOLib.Tests
 {
 	public class CryptogramTests
 	{
+		public CryptogramTests()
+		{
+			WebContext.Init();
+		}
+
 		static readonly byte[] Iv = { 1, 2, 3, 4, 5, 6, 7, 8 };
 
 		[Fact]

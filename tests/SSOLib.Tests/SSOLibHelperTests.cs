@@ -5,6 +5,11 @@ namespace SSOLib.Tests
 {
 	public class SSOLibHelperTests
 	{
+		public SSOLibHelperTests()
+		{
+			WebContext.Init();
+		}
+
 		[Fact]
 		public void DESEncryptRoundTrips()
 		{

@@ -19,6 +19,7 @@ namespace SSOLib.Tests
 		public static void Load()
 		{
 			if (loaded) return;
+			WebContext.Init();
 			Execute(File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "TestData.sql")));
 			KeyManager.UpdateSPKEYS(null, null);
 			LocalSPList.UpdateLocalSPList(null, null);

@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using System.IO;
 using System.Reflection;
@@ -18,11 +19,21 @@ namespace SSOLib.Tests
 		static WebContext()
 		{
 			// Under Mono the first HttpContext hands ConfigurationManager over to the web configuration
-			// system, which reads nothing outside a hosted site; the tests keep reading their App.config.
+			// system, which reads nothing outside a hosted site; the tests keep reading their App.config,
+			// and System.Web's own settings come from the machine's defaults for an application at "/".
+			AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+			AppDomain.CurrentDomain.SetData(".appVPath", "/");
 			FieldInfo system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
 			object own = system.GetValue(null);
 			new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(TextWriter.Null));
 			system.SetValue(null, own);
+		}
+
+		/// <summary>
+		/// Runs the static constructor: every test class calls it before anything touches System.Web.
+		/// </summary>
+		public static void Init()
+		{
 		}
 
 		public WebContext(string url = "http://127.0.0.1/page.aspx", string query = "")

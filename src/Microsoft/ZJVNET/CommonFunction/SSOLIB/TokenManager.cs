@@ -86,6 +86,8 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				//如果没有成功，则解密旧密钥
 				if (!bDecrypt)
 				{
+					if (KEYOLD == null)
+						KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out szOldUserToken);
 					bDecrypt=Cryptogram.Decrypt(KEYOLD,KeyManager.VnetIV,Cryptogram.FromBase64String(strUserToken),out pbyDestination);
 					if (bDecrypt && strToken != "UserToken:" + szOldUserToken + ":")
 						throw new Exception("newOldSecretID is not right,faile Decrypt!");
@@ -240,6 +242,8 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				//如果没有成功，则解密旧密钥
 				if (!bDecrypt)
 				{
+					if (KEYOLD == null)
+						KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out szOldUserToken);
 					bDecrypt=Cryptogram.Decrypt(KEYOLD,KeyManager.VnetIV,Cryptogram.FromBase64String(strUserToken),out pbyDestination);
 					if (bDecrypt && strToken != "UserToken:" + szOldUserToken + ":")
 						throw new Exception("newSecretID is not right,faile Decrypt!");
