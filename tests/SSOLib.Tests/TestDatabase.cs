@@ -10,8 +10,14 @@ namespace SSOLib.Tests
 	/// </summary>
 	public static class TestDatabase
 	{
-		public static readonly string ConnectionString = Assistant.GetConfigString("DBConnectionStr");
+		public static readonly string ConnectionString;
 		static bool loaded;
+
+		static TestDatabase()
+		{
+			WebContext.Init();
+			ConnectionString = Assistant.GetConfigString("DBConnectionStr");
+		}
 
 		/// <summary>
 		/// Loads TestData.sql once per run and has the library read its keys and SP list again.
@@ -19,7 +25,6 @@ namespace SSOLib.Tests
 		public static void Load()
 		{
 			if (loaded) return;
-			WebContext.Init();
 			Execute(File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "TestData.sql")));
 			KeyManager.UpdateSPKEYS(null, null);
 			LocalSPList.UpdateLocalSPList(null, null);
