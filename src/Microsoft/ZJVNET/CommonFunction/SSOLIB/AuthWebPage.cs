@@ -25,7 +25,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				}
 				else //需要登陆
 				{
-					Response.Redirect (LoginUrl+"?ReturnURL="+Request.Url.ToString(), true) ; 
+					Response.Redirect (LoginUrl+"?ReturnURL="+Server.UrlEncode(Request.Url.ToString()), true) ; 
 				}
 			}
 			else //直接跳转
