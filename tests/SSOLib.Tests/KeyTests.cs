@@ -40,6 +40,7 @@ namespace SSOLib.Tests
 
 			DVAPException e = Assert.Throws<DVAPException>(() => KeyManager.WriteVnetKEYtoDB(first, "not a date", now, now));
 			Assert.Equal(-51, e.ExceptionID);
+			Assert.Contains("not a date", e.ExceptionMessage);
 		}
 
 		[Fact]
