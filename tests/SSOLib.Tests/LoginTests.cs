@@ -241,7 +241,7 @@ namespace SSOLib.Tests
 			WebContext web = new WebContext();
 			foreach (string key in session.Keys) web.Session[key] = session[key];
 			Assert.True(AuthorizationAndLogon.Logout());
-			Assert.Equal(0, web.Session.Count);
+			Assert.Empty(web.Session);
 			foreach (string name in new[] { "UserToken", "UserAccount" })
 			{
 				Assert.Equal("", web.Cookie(name).Value);

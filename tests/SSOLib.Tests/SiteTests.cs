@@ -101,14 +101,16 @@ namespace SSOLib.Tests
 				+ "insert into Subscription (UserId, ServiceID, ServiceItemID, SPID, StartTime, EndTime) values (10001, 'SP0000050001', '05', 'SP000005', '2024-01-01', '2034-01-01')");
 			try
 			{
-				for (int i = 0; i < 30 && browser.Location == Site + "index.aspx?SPUserProfile="; i++)
+				KeyManager.UpdateSPKEYS(null, null);
+				UserInfo user = null;
+				for (int i = 0; i < 40 && (user == null || user.UserProfile == ""); i++)
 				{
 					Thread.Sleep(500);
-					browser = WithToken(LoggedIn()).Get(Entry("SP000005"));
+					string token = WithToken(LoggedIn()).Get(Entry("SP000005")).Location.Substring(browser.Location.Length);
+					if (token != "")
+						Assert.True(new TokenManager().ValidateSPToken(HttpUtility.UrlDecode(token), out user));
 				}
-				KeyManager.UpdateSPKEYS(null, null);
-				UserInfo user;
-				Assert.True(new TokenManager().ValidateSPToken(HttpUtility.UrlDecode(browser.Location.Substring(browser.Location.IndexOf('=') + 1)), out user));
+				Assert.NotNull(user);
 				Assert.StartsWith("ServiceID=SP0000050001;ServiceItemID=05;", user.UserProfile);
 			}
 			finally
