@@ -63,7 +63,7 @@ namespace SSOLib.Tests
 			Assert.Equal("小丽", set.Tables[0].Rows[0][0]);
 			Assert.Equal(ConnectionState.Closed, command.Connection.State);
 
-			Assert.Equal(0, Common.GetDataSet("select * from NoSuchTable", TestDatabase.ConnectionString).Tables.Count);
+			Assert.Empty(Common.GetDataSet("select * from NoSuchTable", TestDatabase.ConnectionString).Tables);
 		}
 	}
 }
