@@ -266,7 +266,7 @@ class TdsSession
         if (retset)
         {
             cmd.CommandText = "select * from " + call;
-            long count = RunQuery(cmd, w, 0xFF);
+            RunQuery(cmd, w, 0xFF);
             w.ReturnStatus(0);
         }
         else if (hasOut)
