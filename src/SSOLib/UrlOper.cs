@@ -38,8 +38,12 @@ namespace SSOLib
 		public static string UpdateParam(string url,string paramName,string value)
 		{
 			string _Tmp = paramName+"=";
-			//找到参数开始处
-			int iValueStart = url.IndexOf(_Tmp)+_Tmp.Length;
+			value = HttpUtility.UrlEncode(value);
+			//找到参数开始处（?或&之后），没有该参数时附加到末尾
+			int iParamStart = url.IndexOf("?"+_Tmp);
+			if (iParamStart==-1) iParamStart = url.IndexOf("&"+_Tmp);
+			if (iParamStart==-1) return url + (url.IndexOf("?")==-1 ? "?" : "&") + _Tmp + value;
+			int iValueStart = iParamStart+1+_Tmp.Length;
 			// 找是否有结束符
 			int iEndStart = url.IndexOf ("&",iValueStart);
 			if (iEndStart==-1)

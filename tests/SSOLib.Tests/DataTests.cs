@@ -1,5 +1,7 @@
+using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Threading;
 using Microsoft.ZJVNET.CommonFunction.SSOLIB;
 using Microsoft.ZJVNET.CommonFunction.SSOLIB.Data;
 using Xunit;
@@ -28,6 +30,16 @@ namespace SSOLib.Tests
 				Assert.False(LocalSPList.ValidateLocalSP("SP000009"));
 				LocalSPList.UpdateLocalSPList(null, null);
 				Assert.True(LocalSPList.ValidateLocalSP("SP000009"));
+
+				// a request checking an SPID while the timer refreshes the list
+				int misses = 0;
+				bool refreshing = true;
+				Thread request = new Thread(() => { while (Volatile.Read(ref refreshing)) if (!LocalSPList.ValidateLocalSP("SP000001")) misses++; });
+				request.Start();
+				for (int i = 0; i < 20; i++) LocalSPList.UpdateLocalSPList(null, null);
+				Volatile.Write(ref refreshing, false);
+				request.Join();
+				Assert.Equal(0, misses);
 			}
 			finally
 			{
@@ -51,7 +63,7 @@ namespace SSOLib.Tests
 		}
 
 		[Fact]
-		public void GetDataSetRunsTextAndCommandsAndSwallowsErrors()
+		public void GetDataSetRunsTextAndCommandsAndReportsErrors()
 		{
 			DataSet set = Common.GetDataSet("select SPID, SPName from ServiceProvider where ProvinceID = 'ZJ' order by SPID", TestDatabase.ConnectionString);
 			Assert.Equal(3, set.Tables[0].Rows.Count);
@@ -63,7 +75,8 @@ namespace SSOLib.Tests
 			Assert.Equal("小丽", set.Tables[0].Rows[0][0]);
 			Assert.Equal(ConnectionState.Closed, command.Connection.State);
 
-			Assert.Empty(Common.GetDataSet("select * from NoSuchTable", TestDatabase.ConnectionString).Tables);
+			Assert.Throws<SqlException>(() => Common.GetDataSet("select * from NoSuchTable", TestDatabase.ConnectionString));
+			Assert.Throws<InvalidOperationException>(() => Common.GetDataSet(new SqlCommand("select 1")));
 		}
 	}
 }

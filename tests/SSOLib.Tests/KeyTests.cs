@@ -41,6 +41,48 @@ namespace SSOLib.Tests
 			DVAPException e = Assert.Throws<DVAPException>(() => KeyManager.WriteVnetKEYtoDB(first, "not a date", now, now));
 			Assert.Equal(-51, e.ExceptionID);
 			Assert.Contains("not a date", e.ExceptionMessage);
+
+			TestDatabase.Execute("create table VnetKeyKept as select * from VnetKeyHistory; delete from VnetKeyHistory");
+			try
+			{
+				Assert.Null(KeyManager.ReadVnetKEYfromDB(out id));
+			}
+			finally
+			{
+				TestDatabase.Execute("insert into VnetKeyHistory select * from VnetKeyKept; drop table VnetKeyKept");
+			}
+		}
+
+		public class FirstUse : MarshalByRefObject
+		{
+			public bool[] KnowsSP000001(bool refresh)
+			{
+				if (refresh)
+				{
+					KeyManager.UpdateSPKEYS(null, null);
+					LocalSPList.UpdateLocalSPList(null, null);
+				}
+				return new[] { KeyManager.GetSPKEY("SP000001") != null, LocalSPList.ValidateLocalSP("SP000001") };
+			}
+		}
+
+		[Fact]
+		public void KeysAndSPListComeOnTheTimerWhenTheDatabaseFailedAtFirstUse()
+		{
+			AppDomain domain = AppDomain.CreateDomain("FirstUse", null, AppDomain.CurrentDomain.SetupInformation);
+			TestDatabase.Execute("alter table SpKeyHistory rename to SpKeyHistoryKept; alter table ServiceProvider rename to ServiceProviderKept");
+			try
+			{
+				FirstUse first = (FirstUse)domain.CreateInstanceAndUnwrap(typeof(FirstUse).Assembly.FullName, typeof(FirstUse).FullName);
+				Assert.Equal(new[] { false, false }, first.KnowsSP000001(false));
+				TestDatabase.Execute("alter table SpKeyHistoryKept rename to SpKeyHistory; alter table ServiceProviderKept rename to ServiceProvider");
+				Assert.Equal(new[] { true, true }, first.KnowsSP000001(true));
+			}
+			finally
+			{
+				TestDatabase.Execute("alter table if exists SpKeyHistoryKept rename to SpKeyHistory; alter table if exists ServiceProviderKept rename to ServiceProvider");
+				AppDomain.Unload(domain);
+			}
 		}
 
 		[Fact]

@@ -173,6 +173,7 @@ namespace SSOLib.Tests
 			Assert.StartsWith("UserToken:", user.UserToken);
 			Assert.Equal("验证成功", user.ErrorDesc);
 			Assert.True(tm.ValidateVNetToken_GetExpireTime(userToken, "SP000003", out user));
+			Assert.Equal("02", user.PaymentAuthType);
 			long expire = user.ExpireTime - tm.getTicksSince1970_1_1_0(DateTime.Now.Ticks);
 			Assert.InRange(expire, 1700 * 1000L, 1800 * 1000L);
 		}

@@ -31,6 +31,8 @@ namespace SSOLib.Tests
 
 			Assert.Equal("a.aspx?un=bob&pass=true", UrlOper.UpdateParam("a.aspx?un=alice&pass=true", "un", "bob"));
 			Assert.Equal("a.aspx?un=alice&pass=false", UrlOper.UpdateParam("a.aspx?un=alice&pass=true", "pass", "false"));
+			Assert.Equal("a.aspx?fun=1&un=bob", UrlOper.UpdateParam("a.aspx?fun=1", "un", "bob"));
+			Assert.Equal("a.aspx?un=bob", UrlOper.UpdateParam("a.aspx", "un", "bob"));
 		}
 
 		[Fact]

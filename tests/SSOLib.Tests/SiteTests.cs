@@ -56,6 +56,9 @@ namespace SSOLib.Tests
 
 			browser.Get(Entry("SP000001"));
 			Assert.Equal(Site + "index.aspx?SPToken=" + new TokenManager().GetProfileString("10001", "SP000001"), browser.Location);
+			string outside = Site + "sso.aspx?SPID=SP000001&BackURL=http://elsewhere.example/";
+			Assert.Equal(400, browser.Get(outside).Status);
+			Assert.Null(browser.Location);
 			Assert.NotEqual(token, browser.Cookie("UserToken"));
 
 			Browser returning = WithToken(browser).Get(Entry("SP000001"));
@@ -63,6 +66,7 @@ namespace SSOLib.Tests
 			UserInfo user;
 			Assert.True(new TokenManager().ValidateSPToken(HttpUtility.UrlDecode(returning.Location.Substring(returning.Location.IndexOf('=') + 1)), out user));
 			Assert.Equal("10001", user.UserID);
+			Assert.Equal(400, WithToken(browser).Get(outside).Status);
 
 			browser.Get(Site + "logout.aspx");
 			Assert.Equal("", browser.Cookie("UserToken") ?? "");

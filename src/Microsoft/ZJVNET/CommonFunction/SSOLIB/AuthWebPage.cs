@@ -21,7 +21,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				{
 					string userprofile;
 					AuthorizationAndLogon.ValidateUserToken(Request.Cookies["UserToken"].Value,Request["SPID"],out userprofile);
-					Response.Redirect(Request["BackURL"]+"?SPUserProfile="+userprofile ,true );
+					Response.Redirect(BackURL()+"?SPUserProfile="+userprofile ,true );
 				}
 				else //需要登陆
 				{
@@ -34,9 +34,23 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				if ( ProfileToken != "")
 					//记录应用日志
 					AuthorizationAndLogon.UpdateSPID(Request["SPID"]);
-				Response.Redirect (Request ["BackURL"] + "?SPToken="+ProfileToken ,true);
+				Response.Redirect (BackURL() + "?SPToken="+ProfileToken ,true);
 			}
 			base.OnInit (e);
+		}
+
+		/// <summary>
+		/// BackURL，只允许本站或VNETDomain下的地址，其他地址返回400
+		/// </summary>
+		private string BackURL()
+		{
+			Uri back = new Uri(Request.Url, Request["BackURL"] ?? "");
+			string domain = (System.Configuration.ConfigurationSettings.AppSettings["VNETDomain"] ?? "").TrimStart('.').ToLower();
+			if (back.Host == Request.Url.Host || (domain != "" && (back.Host == domain || back.Host.EndsWith("." + domain))))
+				return back.AbsoluteUri;
+			Response.StatusCode = 400;
+			Response.End();
+			return null;
 		}
 	}
 

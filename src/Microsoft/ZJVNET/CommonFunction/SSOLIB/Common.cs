@@ -140,7 +140,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 			{
 				// patrern 1:\d{4}-0[1-9] 表示匹配2000-01 到 2000-09 
 				// patrern 2:\d{4}-1[0-2] 表示匹配2000-10 到 2000-12 
-				if(((Match) Regex.Match(s,@"\d{4}-0[1-9]",RegexOptions.IgnoreCase)).Success ||((Match)Regex.Match(s,@"\d{4}-1[0-2]",RegexOptions.IgnoreCase)).Success)
+				if(((Match) Regex.Match(s,@"^\d{4}-0[1-9]$",RegexOptions.IgnoreCase)).Success ||((Match)Regex.Match(s,@"^\d{4}-1[0-2]$",RegexOptions.IgnoreCase)).Success)
 					return ;
 				else
 					alertmesg_back(msg);
@@ -156,6 +156,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				}
 				catch
 				{
+					throw;
 				}
 				finally
 				{
@@ -174,11 +175,11 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 			}
 			catch
 			{
-
+				throw;
 			}
 			finally
 			{
-				if(cmd.Connection.State!=ConnectionState.Closed)cmd.Connection.Close();
+				if(cmd.Connection!=null && cmd.Connection.State!=ConnectionState.Closed)cmd.Connection.Close();
 			}
 			return ds;
 		}

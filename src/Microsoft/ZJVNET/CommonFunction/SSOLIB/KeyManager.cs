@@ -20,7 +20,23 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
         /// <summary>
         /// 该SP与VNetSSOServer之间通信密钥哈希表，键值对为：<SPID,KEYString>
         /// </summary>
-        private static Hashtable SPKEYS = InitSPKeys();
+        private static Hashtable SPKEYS;
+
+
+        /// <summary>
+        /// 数据库不可用时先用空的哈希表，由定时更新（UpdateSPKEYS）再读取
+        /// </summary>
+        static KeyManager()
+        {
+            try
+            {
+                SPKEYS = InitSPKeys();
+            }
+            catch (DVAPException)
+            {
+                SPKEYS = new Hashtable();
+            }
+        }
 
  
         /// <summary>
@@ -109,7 +125,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
                 }
                 else
                 {
-                    ReturnKey = Cryptogram.GenerateKey("vnetkey");
+                    ReturnKey = null;
                 }
             }
             catch(DVAPException ex)

@@ -9,7 +9,22 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 {
 	public class LocalSPList
 	{
-        public static ArrayList SPList = LocalSPList.GetLocalSPList();
+        public static ArrayList SPList;
+
+        /// <summary>
+        /// 数据库不可用时先用空的列表，由定时更新（UpdateLocalSPList）再读取
+        /// </summary>
+        static LocalSPList()
+        {
+            try
+            {
+                SPList = LocalSPList.GetLocalSPList();
+            }
+            catch (DVAPException)
+            {
+                SPList = new ArrayList();
+            }
+        }
 
 		public LocalSPList()
 		{
@@ -28,13 +43,16 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
             }
 
 
-            if (SPList.Contains(SPID))
+            lock (SPList.SyncRoot)
             {
-                return true;
-            }
-            else
-            {
-                return false;
+                if (SPList.Contains(SPID))
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
             }
         }
 

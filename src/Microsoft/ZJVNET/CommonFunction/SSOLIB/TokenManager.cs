@@ -296,7 +296,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 							string strUserNewExpireTime=tmp1UserExpireTime.Split('=')[1];
 
 							theUser=new UserInfo(strResult, strUserAccount, strUserNickName, long.Parse(strUserNewExpireTime),
-								strUpdateprofile, tmp1SPList, arrToken[5].Split('=')[1], "", "", 0, "");
+								strUpdateprofile, tmp1SPList, arrToken[5].Split('=')[1], arrToken[6].Split('=')[1], "", 0, "");
 
 							//更新当前用户的服务标识列表
 							if(!tmp1SPList.Contains(SPID) && theUser.UserProfile !="")

@@ -26,7 +26,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB.RoamAuth {
         public VNetCenterInterfaceForProvince() {
             // The address is split across two literals only for line length. The concatenated
             // string is the single endpoint used by every operation below.
-            this.Url = "http://internalsvc.roamhub.example/zx/VNetInterface/VNetForProvince/VNetCenterI" +
+            this.Url = "https://internalsvc.roamhub.example/zx/VNetInterface/VNetForProvince/VNetCenterI" +
                 "nterfaceForProvince.asmx";
         }
         
