@@ -30,8 +30,8 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 //----------------------------------------------基本函数-----------------------------------------------------
 		public static TokenManager GetTM()
 		{
-			string careinfo="";
-			int careresult=0;
+			string ErrorDesc="";
+			int Result=0;
 			try
 			{
 				// UseRemoting "0" builds a local instance. "2" builds a proxy to the well-known
@@ -39,13 +39,11 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				// key, loads remoting settings from a file and then uses "new".
 				if (System.Configuration.ConfigurationSettings.AppSettings["UseRemoting"] =="0")
 				{//no remoting
-					TokenManager tm1 =new TokenManager();
-					return tm1;
+					return new TokenManager();
 				}
 				else if (System.Configuration.ConfigurationSettings.AppSettings["UseRemoting"]=="2")
 				{//use remoting
-					TokenManager tm1= (TokenManager)Activator.GetObject(typeof(TokenManager),   System.Configuration.ConfigurationSettings.AppSettings["RemotingServer"]+"/TokenManager");
-					return tm1;
+					return (TokenManager)Activator.GetObject(typeof(TokenManager),   System.Configuration.ConfigurationSettings.AppSettings["RemotingServer"]+"/TokenManager");
 				}
 				else
 				{//use managed remoting
@@ -64,8 +62,8 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 							// still reaches "new TokenManager()", which then creates a local
 							// instance unless some loaded configuration registered the type as
 							// remote.
-							careresult=-6;
-							careinfo="没有成功的获取SSOREMOTING配置信息!"+ex.Message;
+							Result=-6;
+							ErrorDesc="没有成功的获取SSOREMOTING配置信息!"+ex.Message;
 						}
 					}
 					if (!bConfigured)
@@ -77,18 +75,18 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 						}
 						catch (Exception ex)
 						{
-							careresult=-6;
-							careinfo="没有成功的获取SSOREMOTING配置信息!"+ex.Message;
+							Result=-6;
+							ErrorDesc="没有成功的获取SSOREMOTING配置信息!"+ex.Message;
 						}
 					}
 				}
 			}
 			catch(Exception ex)
 			{
-				careresult=-7;
-				careinfo="没有成功的GetTM!"+ex.Message;
+				Result=-7;
+				ErrorDesc="没有成功的GetTM!"+ex.Message;
 
-				throw new DVAPException(careresult,careinfo);
+				throw new DVAPException(Result,ErrorDesc);
 			}
 			// Reached only on the managed-remoting path. If the loaded configuration registers
 			// TokenManager as a client type, "new" returns a remoting proxy.
@@ -460,13 +458,11 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 					{
 						UserActionLogger.LogUserLoginRecord(LoginSource,theUser.UserID,UserHostAddress);
 						ErrorDesc="登陆成功";
-						ErrorDesc=ErrorDesc;
 						return 0;
 					}
 					else
 					{
 						ErrorDesc="登陆成功,但是没有成功获取SP相关用户的SPToken的信息";
-						ErrorDesc=ErrorDesc;
 						return 1;
 					}
 				}
@@ -948,12 +944,10 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 			UserProfile="";
 			ErrorDesc="";
 			int Result=-1;
-			int stepresult=-1;
 			try
 			{
 				TokenManager tm=GetTM();
-				stepresult=tm.GetLocalUserProfile(UserAccount,Password,SenderID,out UserID,out NickName,out UserProfile,out ErrorDesc);
-				return stepresult;
+				return tm.GetLocalUserProfile(UserAccount,Password,SenderID,out UserID,out NickName,out UserProfile,out ErrorDesc);
 			}
 			catch (DVAPException e)
 			{
@@ -1117,10 +1111,10 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				// A date five years in the past makes the browser drop the cookie at once.
 				cookie.Expires=System.DateTime.Now.AddYears(-5);
 				HttpContext.Current.Response.SetCookie(cookie);
-				HttpCookie cookieForUserAcccount = new HttpCookie("UserAccount","");
-				cookieForUserAcccount.Domain=System.Configuration.ConfigurationSettings.AppSettings["VNETDomain"];
-				cookieForUserAcccount.Expires=System.DateTime.Now.AddYears(-5);
-				HttpContext.Current.Response.SetCookie(cookieForUserAcccount);
+				HttpCookie cookieForUserAccount = new HttpCookie("UserAccount","");
+				cookieForUserAccount.Domain=System.Configuration.ConfigurationSettings.AppSettings["VNETDomain"];
+				cookieForUserAccount.Expires=System.DateTime.Now.AddYears(-5);
+				HttpContext.Current.Response.SetCookie(cookieForUserAccount);
 				HttpContext.Current.Session.Clear();
 				return true;
 			}
@@ -1363,20 +1357,20 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				return false;
 			else
 			{
-				string s;
-				string w2=userAccount;
-				int microindex,subindex;
-				subindex=userAccount.LastIndexOf("@");
-				if(subindex<0)return false;
-				w2=w2.Substring(subindex+1);
-				microindex=w2.IndexOf(".");
-				if(microindex>0)
+				string provinceCode;
+				string domain=userAccount;
+				int dotIndex,atIndex;
+				atIndex=userAccount.LastIndexOf("@");
+				if(atIndex<0)return false;
+				domain=domain.Substring(atIndex+1);
+				dotIndex=domain.IndexOf(".");
+				if(dotIndex>0)
 				{
-					s=w2.Substring(0,microindex);
-					s=s.ToUpper();
+					provinceCode=domain.Substring(0,dotIndex);
+					provinceCode=provinceCode.ToUpper();
 					// "CHINAVNET" is mapped to "ZX", so such accounts are never counted as ZJ.
-					if("CHINAVNET"==s) s="ZX";
-					if(s=="ZJ")
+					if("CHINAVNET"==provinceCode) provinceCode="ZX";
+					if(provinceCode=="ZJ")
 						return true;
 					else
 						return false;
