@@ -58,11 +58,11 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				byte[] KEY,KEYOLD,pbyDestination;
 				bool bDecrypt=false;
 				
-				string szUserToken="";
-				string szOldUserToken="";
+				string newSecretID="";
+				string oldSecretID="";
 				string strToken="";
 				//增加对支持秘钥newSecretID验证的判断
-				KEY = KeyManager.ReadVnetKEYfromDB(out szUserToken);
+				KEY = KeyManager.ReadVnetKEYfromDB(out newSecretID);
 				strToken = strUserToken.Substring(0,17);
 				strUserToken = strUserToken.Substring(17,strUserToken.Length-17);
 
@@ -73,12 +73,12 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				try
 				{
 				   bDecrypt=Cryptogram.Decrypt(KEY,KeyManager.VnetIV,Cryptogram.FromBase64String(strUserToken),out pbyDestination);
-				   if (bDecrypt && strToken != "UserToken:" + szUserToken + ":")
+				   if (bDecrypt && strToken != "UserToken:" + newSecretID + ":")
 					   throw new Exception("newSecretID is not right,faile Decrypt!");
 				}
 				catch(Exception e)
 				{
-				   KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out szOldUserToken);
+				   KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out oldSecretID);
 				   if ((KEYOLD == null) || (KEYOLD.Length==0))
 					   throw e;
 				   bDecrypt = false;
@@ -87,9 +87,9 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				if (!bDecrypt)
 				{
 					if (KEYOLD == null)
-						KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out szOldUserToken);
+						KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out oldSecretID);
 					bDecrypt=Cryptogram.Decrypt(KEYOLD,KeyManager.VnetIV,Cryptogram.FromBase64String(strUserToken),out pbyDestination);
-					if (bDecrypt && strToken != "UserToken:" + szOldUserToken + ":")
+					if (bDecrypt && strToken != "UserToken:" + oldSecretID + ":")
 						throw new Exception("newOldSecretID is not right,faile Decrypt!");
 				}
 				if(bDecrypt && pbyDestination!=null)
@@ -97,39 +97,34 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 					string strTokenContent= Cryptogram.ConvertByteArrayToString(pbyDestination);
 					string[] arrDigest=strTokenContent.Split(DigestSeparator.ToCharArray());
 					string[] arrToken=arrDigest[0].Split(TokenSeparator.ToCharArray());
-					string tmp1ExpireTime=arrToken[2];
+					string strExpireTime=arrToken[2].Split('=')[1];
 					//验证生成的Token是否过期
 
-					if(long.Parse(tmp1ExpireTime.Split('=')[1])>getTicksSince1970_1_1_0(System.DateTime.Now.Ticks))
+					if(long.Parse(strExpireTime)>getTicksSince1970_1_1_0(System.DateTime.Now.Ticks))
 					{
-						string tmp1UserID=arrToken[1];
-						string tmp1UserIDStr=tmp1UserID.Split('=')[1];			
-                        string tmp1UserAccount=arrToken[0];
-						string tmp1UserAccountStr=tmp1UserAccount.Split('=')[1];			
+						string strUserID=arrToken[1].Split('=')[1];
+						string strUserAccount=arrToken[0].Split('=')[1];
 
 						//验证生成的填充数据的摘要是否正确
-						if(Cryptogram.ComputeHashString(tmp1UserIDStr+tmp1UserAccountStr)==arrDigest[1])
+						if(Cryptogram.ComputeHashString(strUserID+strUserAccount)==arrDigest[1])
 						{
-							ArrayList tmp1SPList;
+							ArrayList userSPList;
 							
-							tmp1SPList=new ArrayList();
-							string tmpSPList=arrToken[4];
-							string[] tmpArr = tmpSPList.Split('=')[1].Split(SPListSeparator.ToCharArray());
-							for(int jjj=0;jjj<tmpArr.Length;jjj ++)
-								if(tmpArr[jjj].Trim() !="")
-									tmp1SPList.Add(tmpArr[jjj]);
+							userSPList=new ArrayList();
+							string[] arrSPID = arrToken[4].Split('=')[1].Split(SPListSeparator.ToCharArray());
+							for(int i=0;i<arrSPID.Length;i++)
+								if(arrSPID[i].Trim() !="")
+									userSPList.Add(arrSPID[i]);
 
-							string tmpAuthType=arrToken[5];			
-							strAuthType = tmpAuthType.Split('=')[1];
+							strAuthType = arrToken[5].Split('=')[1];
 
-							string tmpPaymentAuthType=arrToken[6];
-							strPaymentAuthType = tmpPaymentAuthType.Split('=')[1];
+							strPaymentAuthType = arrToken[6].Split('=')[1];
 
 							//在检验用户令牌的同时是否写入该用户的某服务参数
 							string strUpdateprofile;
 							if (LocalSPList.ValidateLocalSP(SPID))
 							{
-							  strUpdateprofile=GetProfileString(arrToken[1].Split('=')[1],SPID);
+							  strUpdateprofile=GetProfileString(strUserID,SPID);
 							}
 							else
 							{
@@ -137,25 +132,20 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 							}
 							
 							//如果在从SP的SubscriberServiceMapping表中匹配到记录时，更新当前用户的服务标识列表
-							if(!tmp1SPList.Contains(SPID) && strUpdateprofile !="")
+							if(!userSPList.Contains(SPID) && strUpdateprofile !="")
 							{
 								//最多保存30个服务标识ID，则删除在最前面的服务
-								if(tmp1SPList.Count == 30)
-									tmp1SPList.RemoveAt(0);
+								if(userSPList.Count == 30)
+									userSPList.RemoveAt(0);
 								//将最新的SPID加入到SPList中
-								tmp1SPList.Add(SPID);
+								userSPList.Add(SPID);
 							}
 							
-							string tmp1Result=arrToken[0];
-							string strResult=tmp1Result.Split('=')[1];
-							string tmp1UserAccount1=arrToken[1];
-							string strUserAccount=tmp1UserAccount1.Split('=')[1];
-							string tmp1UserNickName=arrToken[3];
-							string strUserNickName=tmp1UserNickName.Split('=')[1];
+							string strUserNickName=arrToken[3].Split('=')[1];
 							
 							//增加过期是时间和UserProfile的返回
-							theUser=new UserInfo(strResult, strUserAccount, strUserNickName, System.DateTime.Now.AddSeconds(UserTokenExpireSecond).Ticks,
-								strUpdateprofile, tmp1SPList, strAuthType, strPaymentAuthType, "", 0, "");
+							theUser=new UserInfo(strUserAccount, strUserID, strUserNickName, System.DateTime.Now.AddSeconds(UserTokenExpireSecond).Ticks,
+								strUpdateprofile, userSPList, strAuthType, strPaymentAuthType, "", 0, "");
 
 							//如果验证成功，重新生成UserToken再传回去
 							if(GenerateVNetToken(theUser,SPID,out strTokenContent))
@@ -214,11 +204,11 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				byte[] KEY,KEYOLD,pbyDestination;
 				bool bDecrypt=false;
 				
-				string szUserToken="";
-				string szOldUserToken="";
+				string newSecretID="";
+				string oldSecretID="";
 				string strToken="";
 				//增加对支持秘钥newSecretID验证的判断
-				KEY = KeyManager.ReadVnetKEYfromDB(out szUserToken);
+				KEY = KeyManager.ReadVnetKEYfromDB(out newSecretID);
 				strToken = strUserToken.Substring(0,17);
 				strUserToken = strUserToken.Substring(17,strUserToken.Length-17);
 
@@ -229,12 +219,12 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				try
 				{
 					bDecrypt=Cryptogram.Decrypt(KEY,KeyManager.VnetIV,Cryptogram.FromBase64String(strUserToken),out pbyDestination);
-					if (bDecrypt && strToken != "UserToken:" + szUserToken + ":")
+					if (bDecrypt && strToken != "UserToken:" + newSecretID + ":")
 						throw new Exception("newSecretID is not right,faile Decrypt!");
 				}
 				catch(Exception e)
 				{
-					KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out szOldUserToken);
+					KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out oldSecretID);
 					if ((KEYOLD == null) || (KEYOLD.Length==0))
 						throw e;
 					bDecrypt = false;
@@ -243,9 +233,9 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				if (!bDecrypt)
 				{
 					if (KEYOLD == null)
-						KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out szOldUserToken);
+						KEYOLD = KeyManager.ReadOldVnetKEYfromDB(out oldSecretID);
 					bDecrypt=Cryptogram.Decrypt(KEYOLD,KeyManager.VnetIV,Cryptogram.FromBase64String(strUserToken),out pbyDestination);
-					if (bDecrypt && strToken != "UserToken:" + szOldUserToken + ":")
+					if (bDecrypt && strToken != "UserToken:" + oldSecretID + ":")
 						throw new Exception("newSecretID is not right,faile Decrypt!");
 				}
 				if(bDecrypt && pbyDestination!=null)
@@ -253,58 +243,48 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 					string strTokenContent= Cryptogram.ConvertByteArrayToString(pbyDestination);
 					string[] arrDigest=strTokenContent.Split(DigestSeparator.ToCharArray());
 					string[] arrToken=arrDigest[0].Split(TokenSeparator.ToCharArray());
-					string tmp1ExpireTime=arrToken[2];
+					string strExpireTime=arrToken[2].Split('=')[1];
 					//验证生成的Token是否过期
 
-					if(long.Parse(tmp1ExpireTime.Split('=')[1])>getTicksSince1970_1_1_0(System.DateTime.Now.Ticks))
+					if(long.Parse(strExpireTime)>getTicksSince1970_1_1_0(System.DateTime.Now.Ticks))
 					{
-						string tmp1UserID=arrToken[1];
-						string tmp1UserIDStr=tmp1UserID.Split('=')[1];			
-						string tmp1UserAccount=arrToken[0];
-						string tmp1UserAccountStr=tmp1UserAccount.Split('=')[1];			
+						string strUserID=arrToken[1].Split('=')[1];
+						string strUserAccount=arrToken[0].Split('=')[1];
 
 						//验证生成的填充数据的摘要是否正确
-						if(Cryptogram.ComputeHashString(tmp1UserIDStr+tmp1UserAccountStr)==arrDigest[1])
+						if(Cryptogram.ComputeHashString(strUserID+strUserAccount)==arrDigest[1])
 						{
-							ArrayList tmp1SPList;
+							ArrayList userSPList;
 							
-							tmp1SPList=new ArrayList();
-							string tmpSPList=arrToken[4];
-							string[] tmpArr = tmpSPList.Split('=')[1].Split(SPListSeparator.ToCharArray());
-							for(int jjj=0;jjj<tmpArr.Length;jjj ++)
-								if(tmpArr[jjj].Trim() !="")
-									tmp1SPList.Add(tmpArr[jjj]);
+							userSPList=new ArrayList();
+							string[] arrSPID = arrToken[4].Split('=')[1].Split(SPListSeparator.ToCharArray());
+							for(int i=0;i<arrSPID.Length;i++)
+								if(arrSPID[i].Trim() !="")
+									userSPList.Add(arrSPID[i]);
 
 							//在检验用户令牌的同时是否写入该用户的某服务参数
 							string strUpdateprofile;
 							if (LocalSPList.ValidateLocalSP(SPID))
 							{
-								strUpdateprofile=GetProfileString(arrToken[1].Split('=')[1],SPID);
+								strUpdateprofile=GetProfileString(strUserID,SPID);
 							}
 							else
 							{
 								strUpdateprofile ="";
 							}
 							
-							string tmp1Result=arrToken[0];			
-							string strResult=tmp1Result.Split('=')[1];
-							string tmp1UserAccount1=arrToken[1];			
-							string strUserAccount=tmp1UserAccount1.Split('=')[1];
-							string tmp1UserNickName=arrToken[3];
-							string strUserNickName=tmp1UserNickName.Split('=')[1];
-							string tmp1UserExpireTime=arrToken[2];
-							string strUserNewExpireTime=tmp1UserExpireTime.Split('=')[1];
+							string strUserNickName=arrToken[3].Split('=')[1];
 
-							theUser=new UserInfo(strResult, strUserAccount, strUserNickName, long.Parse(strUserNewExpireTime),
-								strUpdateprofile, tmp1SPList, arrToken[5].Split('=')[1], arrToken[6].Split('=')[1], "", 0, "");
+							theUser=new UserInfo(strUserAccount, strUserID, strUserNickName, long.Parse(strExpireTime),
+								strUpdateprofile, userSPList, arrToken[5].Split('=')[1], arrToken[6].Split('=')[1], "", 0, "");
 
 							//更新当前用户的服务标识列表
-							if(!tmp1SPList.Contains(SPID) && theUser.UserProfile !="")
+							if(!userSPList.Contains(SPID) && theUser.UserProfile !="")
 							{
 								//最多保存30个服务标识ID，则删除在最前面的服务
-								if(tmp1SPList.Count == 30)
-									tmp1SPList.RemoveAt(0);
-								tmp1SPList.Add(SPID);
+								if(userSPList.Count == 30)
+									userSPList.RemoveAt(0);
+								userSPList.Add(SPID);
 							}
 							
 							//如果验证成功，重新生成UserToken再传回去
@@ -429,7 +409,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 			string ErrMsg="";
 
 			string strUserType="";
-			bool boolval = false;
+			bool bSendUserType = false;
 
 			SPToken="";
 			try
@@ -440,27 +420,27 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				strContent.Append(SPTokenSeparator);
 				strContent.Append(theUser.UserID);	//事先检验通过
 				strContent.Append(SPTokenSeparator);
-				boolval = CheckSPRightInvokLogin(SPID);
+				bSendUserType = CheckSPRightInvokLogin(SPID);
 				//如果是对应SPID请求是要发送UserType
-				if(boolval)
+				if(bSendUserType)
 					strUserType=GetUserTypeByUserID(theUser.UserID);
 				//宽带新增的获取账号逻辑
-				string tmpCanGetAccountSPList = System.Configuration.ConfigurationSettings.AppSettings["CanGetAccountSPList"];
+				string strCanGetAccountSPList = System.Configuration.ConfigurationSettings.AppSettings["CanGetAccountSPList"];
 				int spidPos=-1;
-				if (tmpCanGetAccountSPList != null && tmpCanGetAccountSPList != "" &&
+				if (strCanGetAccountSPList != null && strCanGetAccountSPList != "" &&
 					SPID != null && SPID != "")
-					spidPos = tmpCanGetAccountSPList.IndexOf(SPID);
+					spidPos = strCanGetAccountSPList.IndexOf(SPID);
 				if(spidPos != -1)
 				{
-					//boolval存放从配置文件中读取的一个参数是否对应SPID
-					if(boolval)
+					//bSendUserType存放从配置文件中读取的一个参数是否对应SPID
+					if(bSendUserType)
 						strContent.Append(theUser.UserAccount + "*" + strUserType);
 					else
 						strContent.Append(theUser.UserAccount);
 				}
 				else
 				{
-					if(boolval)
+					if(bSendUserType)
 						strContent.Append(theUser.NickName + "*" + strUserType);
 					else
 						strContent.Append(theUser.NickName);
@@ -472,10 +452,10 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				strContent.Append(SPTokenSeparator);
 				strContent.Append(theUser.UserProfile);
 
-				string tmp1=Cryptogram.ComputeHashString(strContent.ToString());
+				string strDigest=Cryptogram.ComputeHashString(strContent.ToString());
 
 				strContent.Append(SPTokenDigestSeparator);
-				strContent.Append(tmp1);
+				strContent.Append(strDigest);
 				
 				//使用到的字符，先进行校验
 				if(SPID==null ||SPID=="" )
@@ -919,20 +899,20 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				}
 				else //对应省身份认证逻辑
 				{
-					VNetCenterInterfaceForProvince SSOBusiness = new VNetCenterInterfaceForProvince();    
-					SSOBusiness.Url= System.Configuration.ConfigurationSettings.AppSettings["RoamAuthURL"];
+					VNetCenterInterfaceForProvince roamCenter = new VNetCenterInterfaceForProvince();    
+					roamCenter.Url= System.Configuration.ConfigurationSettings.AppSettings["RoamAuthURL"];
 				
-					RoamAuthResult tt = SSOBusiness.RoamAuth("ZJ",UserAccount,Password,"127.0.0.1",
+					RoamAuthResult roamResult = roamCenter.RoamAuth("ZJ",UserAccount,Password,"127.0.0.1",
 						getTicksSince1970_1_1_0(System.DateTime.Now.Ticks).ToString());
 				
-					string spUserProfile = GetSPUserProfileFromUserProfile(tt.UserProfile,SPID);
+					string spUserProfile = GetSPUserProfileFromUserProfile(roamResult.UserProfile,SPID);
 
-					theUser=new UserInfo(UserAccount, tt.UserID, tt.NickName, 0, spUserProfile, spList, 
+					theUser=new UserInfo(UserAccount, roamResult.UserID, roamResult.NickName, 0, spUserProfile, spList, 
 						strAuthType, strPaymentAuthType, "",
-						tt.Result, tt.ErrorDescription);
+						roamResult.Result, roamResult.ErrorDescription);
 				
 					string strToken;
-					if(tt.Result>=0)
+					if(roamResult.Result>=0)
 					{
 						if(GenerateVNetToken(theUser,SPID,out strToken))
 						{
@@ -1070,20 +1050,20 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				}
 				else //对应省身份认证逻辑
 				{
-					VNetCenterInterfaceForProvince SSOBusiness = new VNetCenterInterfaceForProvince();    
-					SSOBusiness.Url= System.Configuration.ConfigurationSettings.AppSettings["RoamAuthURL"];
+					VNetCenterInterfaceForProvince roamCenter = new VNetCenterInterfaceForProvince();    
+					roamCenter.Url= System.Configuration.ConfigurationSettings.AppSettings["RoamAuthURL"];
 				
-					RoamAuthResult tt = SSOBusiness.RoamAuth("ZJ",UserAccount,Password,"127.0.0.1",
+					RoamAuthResult roamResult = roamCenter.RoamAuth("ZJ",UserAccount,Password,"127.0.0.1",
 						getTicksSince1970_1_1_0(System.DateTime.Now.Ticks).ToString());
 				
-					string spUserProfile = GetSPUserProfileFromUserProfile(tt.UserProfile,SPID);
+					string spUserProfile = GetSPUserProfileFromUserProfile(roamResult.UserProfile,SPID);
 
-					theUser=new UserInfo(UserAccount, tt.UserID, tt.NickName, 0, spUserProfile, spList,
+					theUser=new UserInfo(UserAccount, roamResult.UserID, roamResult.NickName, 0, spUserProfile, spList,
 						AuthType, PaymentAuthType, "",
-						tt.Result, tt.ErrorDescription);
+						roamResult.Result, roamResult.ErrorDescription);
 
 					string strToken;
-					if(tt.Result>=0)
+					if(roamResult.Result>=0)
 					{
 						if(GenerateVNetToken(theUser,SPID,out strToken))
 						{
@@ -1202,26 +1182,26 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				mycommand.Parameters.Add("@UserID", SqlDbType.VarChar, 11).Value=UserID;
 				mycommand.Parameters.Add("@SPID", SqlDbType.VarChar, 8).Value=SPID;
 				myconnection.Open();
-				SqlDataReader rr = mycommand.ExecuteReader();
-				while(rr.Read())
+				SqlDataReader dr = mycommand.ExecuteReader();
+				while(dr.Read())
 				{
 					if(strProfile.Length !=0 )
 						strProfile.Append(",");
 					
 					strProfile.Append("ServiceID=");
-					strProfile.Append(rr["ServiceID"].ToString());
+					strProfile.Append(dr["ServiceID"].ToString());
 				
 					strProfile.Append(";ServiceItemID="); 
-					if(rr["ServiceItemID"]!=null)
-						strProfile.Append(rr["ServiceItemID"].ToString());
+					if(dr["ServiceItemID"]!=null)
+						strProfile.Append(dr["ServiceItemID"].ToString());
 				
 					strProfile.Append(";StartTime="); 
-					DateTime tmpServiceStartTime =(DateTime)rr["StartTime"];
-					strProfile.Append(getTicksSince1970_1_1_0(tmpServiceStartTime.Ticks).ToString());
+					DateTime serviceTime =(DateTime)dr["StartTime"];
+					strProfile.Append(getTicksSince1970_1_1_0(serviceTime.Ticks).ToString());
 
 					strProfile.Append(";EndTime="); 
-					tmpServiceStartTime = (DateTime)rr["EndTime"];
-					strProfile.Append(getTicksSince1970_1_1_0(tmpServiceStartTime.Ticks).ToString());
+					serviceTime = (DateTime)dr["EndTime"];
+					strProfile.Append(getTicksSince1970_1_1_0(serviceTime.Ticks).ToString());
 				}
 
 				return strProfile.ToString();
@@ -1347,26 +1327,26 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				mycommand.Parameters.Add("@UserID", SqlDbType.VarChar, 11).Value=UserID;
 				mycommand.Parameters.Add("@SenderID", SqlDbType.VarChar, 2).Value=SenderID;
 				myconnection.Open();
-				SqlDataReader rr = mycommand.ExecuteReader();
-				while(rr.Read())
+				SqlDataReader dr = mycommand.ExecuteReader();
+				while(dr.Read())
 				{
 					if(strProfile.Length !=0 )
 						strProfile.Append(",");
 					
 					strProfile.Append("ServiceID=");
-					strProfile.Append(rr["ServiceID"].ToString());
+					strProfile.Append(dr["ServiceID"].ToString());
 				
 					strProfile.Append(";ServiceItemID="); 
-					if(rr["ServiceItemID"]!=null)
-						strProfile.Append(rr["ServiceItemID"].ToString());
+					if(dr["ServiceItemID"]!=null)
+						strProfile.Append(dr["ServiceItemID"].ToString());
 				
 					strProfile.Append(";StartTime="); 
-					DateTime tmpServiceStartTime =(DateTime)rr["StartTime"];
-					strProfile.Append(getTicksSince1970_1_1_0(tmpServiceStartTime.Ticks).ToString());
+					DateTime serviceTime =(DateTime)dr["StartTime"];
+					strProfile.Append(getTicksSince1970_1_1_0(serviceTime.Ticks).ToString());
 
 					strProfile.Append(";EndTime="); 
-					tmpServiceStartTime = (DateTime)rr["EndTime"];
-					strProfile.Append(getTicksSince1970_1_1_0(tmpServiceStartTime.Ticks).ToString());
+					serviceTime = (DateTime)dr["EndTime"];
+					strProfile.Append(getTicksSince1970_1_1_0(serviceTime.Ticks).ToString());
 				}
 
 				return strProfile.ToString();
@@ -1666,7 +1646,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 
 		public bool GetUserProfileStringByUserID(String UserID , String SenderID , out String NickName ,out String UserProfile , out string ErrorDesc )
 		{
-			string pseudUserAccount;
+			string strUserAccount;
 			NickName = "";
 			UserProfile = "";
 			int ErrCode=-1;
@@ -1703,10 +1683,10 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				
 				mycmd.ExecuteNonQuery();
 				
-				pseudUserAccount = mycmd.Parameters["@UserAccount"].Value.ToString();
+				strUserAccount = mycmd.Parameters["@UserAccount"].Value.ToString();
 				NickName = mycmd.Parameters["@NickName"].Value.ToString();
 				int result = Int32.Parse(mycmd.Parameters["@Result"].Value.ToString());
-				if(pseudUserAccount != null && pseudUserAccount != "")
+				if(strUserAccount != null && strUserAccount != "")
 				{
 					//获取用户成功
 					ErrorDesc ="成功获取用户信息";
@@ -1983,17 +1963,17 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 			
 				//生成令牌部分Token+Digest
 
-				string szKey = "";
+				string newSecretID = "";
 				byte[] key;
 				byte[] destination;
-				key=KeyManager.ReadVnetKEYfromDB(out szKey);
+				key=KeyManager.ReadVnetKEYfromDB(out newSecretID);
 				if(key==null )
 					throw new DVAPException(-21, "VKey不能为空!");
 
 				if(Cryptogram.Encrypt(key,KeyManager.VnetIV,Cryptogram.ConvertStringToByteArray(strContent.ToString()),out destination))
 				{
 					UserToken=Cryptogram.ToBase64String(destination);
-					UserToken = "UserToken:" + szKey + ":" + UserToken;
+					UserToken = "UserToken:" + newSecretID + ":" + UserToken;
 					return true;
 				}
 			}
@@ -2026,13 +2006,13 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 		/// <summary>
 		/// 将DateTime的Ticks转换为自1970-01-01 00:00:00起的毫秒数
 		/// </summary>
-		/// <param name="DataTimeTicks"></param>
+		/// <param name="DateTimeTicks"></param>
 		/// <returns></returns>
-		public long getTicksSince1970_1_1_0(long DataTimeTicks)
+		public long getTicksSince1970_1_1_0(long DateTimeTicks)
 		{
-			DateTime oneFromReferDateTimeTicks = System.DateTime.Parse("1970-01-01 00:00:00");
-			long referDateTimeTicks = oneFromReferDateTimeTicks.Ticks;
-			return (DataTimeTicks - referDateTimeTicks )/ 10000;
+			DateTime referDateTime = System.DateTime.Parse("1970-01-01 00:00:00");
+			long referDateTimeTicks = referDateTime.Ticks;
+			return (DateTimeTicks - referDateTimeTicks )/ 10000;
 		}
 
 
@@ -2044,12 +2024,12 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 		{
 			try
 			{
-				string tmpSPIDS = System.Configuration.ConfigurationSettings.AppSettings["SPRightInvokeLogin"];
-				if(tmpSPIDS == null || tmpSPIDS == "")
+				string strSPIDs = System.Configuration.ConfigurationSettings.AppSettings["SPRightInvokeLogin"];
+				if(strSPIDs == null || strSPIDs == "")
 					return false;
-				foreach(string tmpTmp in tmpSPIDS.Split('$'))
+				foreach(string spid in strSPIDs.Split('$'))
 				{
-					if(tmpTmp.ToString() == SPID)
+					if(spid == SPID)
 						return true;
 				}
 			}
@@ -2205,10 +2185,10 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				if (!sqlDataReader.Read()) 
 					return null;
 			
-				string tmpStrUserID  = sqlDataReader["BroadBandwidthAccount"].ToString(); 
-				if(tmpStrUserID == null || tmpStrUserID.Trim()=="")
+				string strBroadBandAccount  = sqlDataReader["BroadBandwidthAccount"].ToString(); 
+				if(strBroadBandAccount == null || strBroadBandAccount.Trim()=="")
 					return null;
-				return tmpStrUserID.Trim();
+				return strBroadBandAccount.Trim();
 			}
 			catch(Exception e)
 			{
