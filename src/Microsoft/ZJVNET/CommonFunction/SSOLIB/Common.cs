@@ -140,7 +140,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 			{
 				// patrern 1:\d{4}-0[1-9] 表示匹配2000-01 到 2000-09 
 				// patrern 2:\d{4}-1[0-2] 表示匹配2000-10 到 2000-12 
-				if(((Match) Regex.Match(s,@"^\d{4}-0[1-9]$",RegexOptions.IgnoreCase)).Success ||((Match)Regex.Match(s,@"^\d{4}-1[0-2]$",RegexOptions.IgnoreCase)).Success)
+				if(Regex.Match(s,@"^\d{4}-0[1-9]$",RegexOptions.IgnoreCase).Success ||Regex.Match(s,@"^\d{4}-1[0-2]$",RegexOptions.IgnoreCase).Success)
 					return ;
 				else
 					alertmesg_back(msg);
@@ -153,10 +153,6 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				try
 				{
 					da.Fill(ds);
-				}
-				catch
-				{
-					throw;
 				}
 				finally
 				{
@@ -172,10 +168,6 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 			try
 			{
 				da.Fill(ds);
-			}
-			catch
-			{
-				throw;
 			}
 			finally
 			{

@@ -64,7 +64,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB.Data
 				myConnection.Open();
 				// Fill targets the "Province" table built by ProvinceData, so the schema there
 				// decides the column types.
-				da.Fill(provinceData, "Province");
+				da.Fill(provinceData, ProvinceData.TABLE_Province);
 			}
 			catch
 			{

@@ -64,7 +64,7 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB.Data
 				myConnection.Open();
 				// Fill targets the "UserProfile" table built by UserProfileData, so returned
 				// columns are converted to its types.
-				da.Fill(ProfileData, "UserProfile");
+				da.Fill(ProfileData, UserProfileData.TABLE_UserProfile);
 			}
 			catch(Exception e)
 			{				
