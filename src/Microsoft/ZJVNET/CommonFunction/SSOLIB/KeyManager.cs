@@ -286,19 +286,19 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
                 //数据库处理设定
                 SqlCommand cmd = new SqlCommand("dbo.up_sso_WriteVnetKEYtoDB", DBConnection);
                 cmd.CommandType = CommandType.StoredProcedure;
-                SqlParameter parm_status = cmd.Parameters.Add("@vnetkey", SqlDbType.VarChar, 48);
-                parm_status.Value = KEY;
-                parm_status.Direction = ParameterDirection.Input;
+                SqlParameter parm = cmd.Parameters.Add("@vnetkey", SqlDbType.VarChar, 48);
+                parm.Value = KEY;
+                parm.Direction = ParameterDirection.Input;
 
-                parm_status = cmd.Parameters.Add("@GenerateTime", GenerateTime);
-                parm_status.Direction = ParameterDirection.Input;
+                parm = cmd.Parameters.Add("@GenerateTime", GenerateTime);
+                parm.Direction = ParameterDirection.Input;
 
 
-                parm_status = cmd.Parameters.Add("@EffectiveTime", EffectiveTime);
-                parm_status.Direction = ParameterDirection.Input;
+                parm = cmd.Parameters.Add("@EffectiveTime", EffectiveTime);
+                parm.Direction = ParameterDirection.Input;
 
-                parm_status = cmd.Parameters.Add("@ExpireTime", ExpireTime);
-                parm_status.Direction = ParameterDirection.Input;
+                parm = cmd.Parameters.Add("@ExpireTime", ExpireTime);
+                parm.Direction = ParameterDirection.Input;
 
                 DBConnection.Open();
 
@@ -350,20 +350,20 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
                 SqlCommand cmd = new SqlCommand("dbo.up_sso_WriteSPKEYtoDB", DBConnection);
                 cmd.CommandType = CommandType.StoredProcedure;
 
-                SqlParameter parm_status = cmd.Parameters.Add("@CommunicationKey", Cryptogram.ByteArrayToHexString(Cryptogram.GenerateKey()));
-                parm_status.Direction = ParameterDirection.Input;
+                SqlParameter parm = cmd.Parameters.Add("@CommunicationKey", Cryptogram.ByteArrayToHexString(Cryptogram.GenerateKey()));
+                parm.Direction = ParameterDirection.Input;
 
                 //生效日期
-                parm_status = cmd.Parameters.Add("@EffectiveDate", EffectiveDate);
-                parm_status.Direction = ParameterDirection.Input;
+                parm = cmd.Parameters.Add("@EffectiveDate", EffectiveDate);
+                parm.Direction = ParameterDirection.Input;
 
                 //失效日期
-                parm_status = cmd.Parameters.Add("@ExpireDate", ExpireDate);
-                parm_status.Direction = ParameterDirection.Input;
+                parm = cmd.Parameters.Add("@ExpireDate", ExpireDate);
+                parm.Direction = ParameterDirection.Input;
 
-                parm_status = cmd.Parameters.Add("@spid", SqlDbType.VarChar, 8);
-                parm_status.Value = SPID;
-                parm_status.Direction = ParameterDirection.Input;
+                parm = cmd.Parameters.Add("@spid", SqlDbType.VarChar, 8);
+                parm.Value = SPID;
+                parm.Direction = ParameterDirection.Input;
 
                 DBConnection.Open();
 
@@ -455,8 +455,8 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
                 //创建命令节点
                 SqlCommand myCommand = new SqlCommand(strSql, DBConnection);
 
-                SqlParameter parm_status = myCommand.Parameters.Add("@SequenceID", SequenceID);
-                parm_status.Direction = ParameterDirection.Input;
+                SqlParameter parm = myCommand.Parameters.Add("@SequenceID", SequenceID);
+                parm.Direction = ParameterDirection.Input;
 
                 DBConnection.Open();
 
@@ -589,8 +589,8 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
                 SqlCommand cmd = new SqlCommand("dbo.up_sso_ExpireSPKEY", DBConnection);
                 cmd.CommandType = CommandType.StoredProcedure;
 
-                SqlParameter parm_status = cmd.Parameters.Add("@SequenceID", SequenceID);
-                parm_status.Direction = ParameterDirection.Input;
+                SqlParameter parm = cmd.Parameters.Add("@SequenceID", SequenceID);
+                parm.Direction = ParameterDirection.Input;
 
                 DBConnection.Open();
 
