@@ -17,9 +17,7 @@ namespace SSOLib
 		/// <returns></returns>
 		public static string GetSecurity()
 		{
-			string sRtnText =Assistant.HashEncoding (Assistant.GetRandomValue());
-
-			return sRtnText;
+			return Assistant.HashEncoding (Assistant.GetRandomValue());
 		}
 
 		/// <summary>
@@ -29,13 +27,12 @@ namespace SSOLib
 		public static string GetRandomValue()
 		{
 			byte[] _buf = new byte[4];
-			using (RNGCryptoServiceProvider _R = new RNGCryptoServiceProvider())
+			using (RNGCryptoServiceProvider _Rng = new RNGCryptoServiceProvider())
 			{
-				_R.GetBytes(_buf);
+				_Rng.GetBytes(_buf);
 			}
 			int _value = (BitConverter.ToInt32(_buf, 0) & int.MaxValue) % (int.MaxValue - 1) + 1;
-			string _rndtext= _value.ToString();
-			return _rndtext;
+			return _value.ToString();
 		}
 
 		/// <summary>
@@ -45,11 +42,11 @@ namespace SSOLib
 		/// <returns></returns>
 		public static string  HashEncoding (string Security)
 		{
-			UnicodeEncoding _Utf8=new UnicodeEncoding();
+			UnicodeEncoding _Unicode=new UnicodeEncoding();
 			Byte[] _RndSrc=null;
 			Byte[] _arrayHash =null;
 
-			_RndSrc=_Utf8.GetBytes(Security);
+			_RndSrc=_Unicode.GetBytes(Security);
 
 			// 对随机数进行 SHA512 Hash 计算
 			SHA512Managed _SHA512= new SHA512Managed();

@@ -15,7 +15,7 @@ namespace SSOLib
 		{
 			get
 			{
-				if (Request["un"]!=null&&Request["un"].ToString()!="")
+				if (Request["un"]!=null&&Request["un"]!="")
 				{
 					return Request["un"].Trim();
 				}
@@ -28,7 +28,7 @@ namespace SSOLib
 		{
 			get
 			{
-				if (Request["pass"]!=null&&Request["pass"].ToString()!="")
+				if (Request["pass"]!=null&&Request["pass"]!="")
 				{
 					return Request["pass"].Trim();
 				}
@@ -41,7 +41,7 @@ namespace SSOLib
 		{
 			get
 			{
-                if (Request["security"] != null && Request["security"].ToString() != "")
+                if (Request["security"] != null && Request["security"] != "")
 				{
 					return Request["security"].Trim();
 				}

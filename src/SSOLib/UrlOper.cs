@@ -37,13 +37,13 @@ namespace SSOLib
 		/// <returns></returns>
 		public static string UpdateParam(string url,string paramName,string value)
 		{
-			string _Tmp = paramName+"=";
+			string _ParamPrefix = paramName+"=";
 			value = HttpUtility.UrlEncode(value);
 			//找到参数开始处（?或&之后），没有该参数时附加到末尾
-			int iParamStart = url.IndexOf("?"+_Tmp);
-			if (iParamStart==-1) iParamStart = url.IndexOf("&"+_Tmp);
-			if (iParamStart==-1) return url + (url.IndexOf("?")==-1 ? "?" : "&") + _Tmp + value;
-			int iValueStart = iParamStart+1+_Tmp.Length;
+			int iParamStart = url.IndexOf("?"+_ParamPrefix);
+			if (iParamStart==-1) iParamStart = url.IndexOf("&"+_ParamPrefix);
+			if (iParamStart==-1) return url + (url.IndexOf("?")==-1 ? "?" : "&") + _ParamPrefix + value;
+			int iValueStart = iParamStart+1+_ParamPrefix.Length;
 			// 找是否有结束符
 			int iEndStart = url.IndexOf ("&",iValueStart);
 			if (iEndStart==-1)
