@@ -1286,7 +1286,6 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				DBconn.Open();
 				myCmd.ExecuteNonQuery();
 				int Result=int.Parse(myCmd.Parameters["@Result"].Value.ToString());
-				string ErrorDesc=myCmd.Parameters["@Desc"].Value.ToString();
 				if (Result==1)
 					return true;
 				else
@@ -1331,7 +1330,6 @@ namespace Microsoft.ZJVNET.CommonFunction.SSOLIB
 				DBconn.Open();
 				myCmd.ExecuteNonQuery();
 				int Result=int.Parse(myCmd.Parameters["@Result"].Value.ToString());
-				string ErrorDesc=myCmd.Parameters["@Desc"].Value.ToString();
 				if (Result==1)
 					return true;
 				else
